@@ -13,7 +13,7 @@ public class DressUp : BaseMenu
 
     public enum ItemToDrag
     {
-        Remover, Comb, Dress, Umbrella, Shoes
+        FaceRemover, Comb, Dress, Umbrella, Shoes
     };
 
     public ItemToDrag itemToDrag;
@@ -267,7 +267,7 @@ public class DressUp : BaseMenu
 
     /// <summary>
     /// Steps run Dress, then Umbrella (hands[3], gridItems[3]), then Shoes (hands[4]). Any other
-    /// state, Remover and Comb included, closes the shoes grid and shows level complete.
+    /// state, FaceRemover and Comb included, closes the shoes grid and shows level complete.
     /// </summary>
     public void GridDoneBtnCallBack()
     {
