@@ -269,8 +269,8 @@ public static class Host
         if (seconds > 0f)
         {
             Player.Run(seconds, () => item.SendMessage("OnTriggerStay2D", collider));
-            item.SendMessage("OnTriggerExit2D", collider);
         }
+        item.SendMessage("OnTriggerExit2D", collider);
         foreach (IEndDragHandler handler in item.GetComponents<MonoBehaviour>().Where(handler => handler.isActiveAndEnabled).OfType<IEndDragHandler>())
         {
             handler.OnEndDrag(data);

@@ -394,7 +394,7 @@ public class CoffeeScene : BaseMenu
     void CloseGiftPopUp()
     {
         giftPopUp.SetActive(false);
-        SoundManager.Instance.Play_BGM(SoundManager.Instance.dressupSceneEndBGM);
+        SoundManager.Instance.Play_BGM(SoundManager.Instance.coffeeSceneEndBGM);
     }
 
     /// <summary>

@@ -116,16 +116,16 @@ public class InteractableItem : MonoBehaviour, IDragHandler, IBeginDragHandler, 
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        // Rub items never reach the drop logic below. Entering only starts the looping sound, and
-        // OnTriggerStay2D drives the filling.
+        // Rub items never reach the drop logic below. Entering the rub target only starts the
+        // looping sound, and OnTriggerStay2D drives the filling.
         if (actionOnItem == ActionOnItem.DragRubExit)
         {
-            if (DressUp.Instance.itemToDrag == DressUp.ItemToDrag.FaceRemover)
+            if (other.name == itemToRub.name && DressUp.Instance.itemToDrag == DressUp.ItemToDrag.FaceRemover)
             {
                 SoundManager.Instance.otherLoop.clip = SoundManager.Instance.faceWash;
                 SoundManager.Instance.otherLoop.Play();
             }
-            else if (DressUp.Instance.itemToDrag == DressUp.ItemToDrag.Comb)
+            else if (other.name == itemToRub.name && DressUp.Instance.itemToDrag == DressUp.ItemToDrag.Comb)
             {
                 SoundManager.Instance.otherLoop.clip = SoundManager.Instance.hairBrush;
                 SoundManager.Instance.otherLoop.Play();

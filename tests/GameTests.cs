@@ -338,7 +338,7 @@ public class GameTests
         Assert.True(Shown("openGiftBox") && !Shown("closeGiftBox"));
         string played = Play("wait 3");
         Assert.False(Shown("giftPopUp"));
-        Assert.Contains("sound: BGM plays dressupSceneEndBGM", played);
+        Assert.Contains("sound: BGM plays " + (level == "DressUp" ? "dressupSceneEndBGM" : "coffeeSceneEndBGM"), played);
         if (level == "CoffeeScene")
         {
             return;
