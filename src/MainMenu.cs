@@ -19,7 +19,7 @@ public class MainMenu : BaseMenu
         SoundManager.Instance.Play_BGM(SoundManager.Instance.bgm);
         Invoke("PlayGameName", 0.5f);
         StartCoroutine(PlaySounds());
-        InvokeRepeating("ChnageMoreAppsIcons", 1f, 0.5f);
+        InvokeRepeating("ChangeMoreAppsIcons", 1f, 0.5f);
 
         // BGM follows IsSoundOn, while the one-shot and loop sources follow IsSfxOn on their own.
         if (GameManager.Instance.gameStats.IsSoundOn == "True")
@@ -92,7 +92,7 @@ public class MainMenu : BaseMenu
 
     public GameObject moreAppsIcon1, moreAppsIcon2, moreAppsIcon3;
 
-    void ChnageMoreAppsIcons()
+    void ChangeMoreAppsIcons()
     {
         // The icons cycle 1 → 2 → 3 → 1. If none is active, the else branch shows icon 1, and if
         // several are active, the first match wins.
