@@ -115,7 +115,7 @@ public class CoffeeScene : BaseMenu
     void StartCoffeeMakingScene()
     {
         coffeeMakingPanel.playForward();
-        // Only the milk hint is shown now. The sugar hint follows the milk pour in DiableMilk.
+        // Only the milk hint is shown now. The sugar hint follows the milk pour in DisableMilk.
         Invoke("PlayMilkHandTransition", 0.5f);
     }
 
@@ -327,16 +327,16 @@ public class CoffeeScene : BaseMenu
     }
 
     /// <summary>
-    /// The pour runs for 3 s before DiableMilk continues the sequence.
+    /// The pour runs for 3 s before DisableMilk continues the sequence.
     /// </summary>
     public void PlayMilkPouringAnimation()
     {
         milkBottlePouring.SetActive(true);
-        Invoke("DiableMilk", 3f);
+        Invoke("DisableMilk", 3f);
 
     }
 
-    void DiableMilk()
+    void DisableMilk()
     {
         // Expects milkBottlePouring to have at least one child.
         milkBottlePouring.transform.GetChild(0).gameObject.SetActive(false);
