@@ -271,21 +271,26 @@ public static class Host
             Player.Run(seconds, () => item.SendMessage("OnTriggerStay2D", collider));
         }
         item.SendMessage("OnTriggerExit2D", collider);
-        foreach (IEndDragHandler handler in item.GetComponents<MonoBehaviour>().Where(handler => handler.isActiveAndEnabled).OfType<IEndDragHandler>())
+        foreach (IEndDragHandler handler in Live<IEndDragHandler>(item))
         {
             handler.OnEndDrag(data);
         }
     }
 
-    // Pointer events reach only active, enabled handlers, as the engine's event system does.
     static T[] Handlers<T>(GameObject item, string verb)
     {
-        T[] handlers = item.GetComponents<MonoBehaviour>().Where(handler => handler.isActiveAndEnabled).OfType<T>().ToArray();
+        T[] handlers = Live<T>(item);
         if (handlers.Length == 0)
         {
             throw new ArgumentException(item.name + " can't be " + verb);
         }
         return handlers;
+    }
+
+    // Pointer events reach only active, enabled handlers, as the engine's event system does.
+    static T[] Live<T>(GameObject item)
+    {
+        return item.GetComponents<MonoBehaviour>().Where(handler => handler.isActiveAndEnabled).OfType<T>().ToArray();
     }
 
     /// <summary>
